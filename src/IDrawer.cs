@@ -1,0 +1,4 @@
+public interface IDrawer
+{
+    void OnDraw();
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+//启动入口
+public class Main : MonoBehaviour
+{
+    void Awake()
+    {
+        AppFacade.Instance.StartUp();
+    }
+}
