@@ -12,7 +12,7 @@ public class Localization : Manager
 
     void Awake()
     {
-
+        m_kDataMgr = AppFacade.Instance.GetManager<DataManager>();
     }
     /// <summary>
     /// Returns the key itself while not valid or without a table. Otherwise it returns null when
@@ -38,6 +38,7 @@ public class Localization : Manager
         }
         m_strLanguage = strLanguage;
         m_CSVTblData = m_kDataMgr.ReadCSVTable(m_strLocalization + m_strLanguage.ToLower()) as CSVTable;
+        m_bValid = m_CSVTblData != null;
     }
 
 }

@@ -150,7 +150,7 @@ namespace UnityEngine
             {
                 string id = Encoding.ASCII.GetString(data, i, 4);
                 int size = BitConverter.ToInt32(data, i + 4);
-                if (id == "fmt ") byteRate = BitConverter.ToInt32(data, i + 12);
+                if (id == "fmt ") byteRate = BitConverter.ToInt32(data, i + 16);
                 if (id == "data" && byteRate > 0) return new AudioClip { length = (float)size / byteRate };
                 i += 8 + size + (size & 1);
             }
