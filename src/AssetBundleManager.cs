@@ -19,6 +19,17 @@ public class AssetBundleManager : Manager
     public IEnumerator LoadAllAsync(string strResName, OnAsyncCallback kCallback)
     {
         AssetBundleRequest kABRequest = null;
+        AssetBundle kABObj = null;
+        var iter = LoadAsync(strResName, kArgs => kABObj = kArgs[0] as AssetBundle);
+        while (iter.MoveNext())
+            yield return iter.Current;
+
+        if (null != kABObj)
+        {
+            kABRequest = kABObj.LoadAllAssetsAsync();
+            yield return kABRequest;
+        }
+
         if (kCallback != null)
         {
             kCallback(kABRequest);
@@ -30,6 +41,20 @@ public class AssetBundleManager : Manager
     public IEnumerator LoadAsync(string strResName, OnAsyncCallback kCallback, bool bDepLoad = false)
     {
         AssetBundle kABObj = null;
+        string strFullName = GetAssetbundleFullName(strResName);
+        WeakReference kWeakRef = null;
+        if (m_kWeakRefList.TryGetValue(strFullName, out kWeakRef))
+        {
+            kABObj = kWeakRef.Target as AssetBundle;
+        }
+
+        if (null == kABObj)
+        {
+            var iter = IsAssetBundleFileExistsASync(strFullName, bDepLoad, (bRetVal, kAB) => kABObj = kAB);
+            while (iter.MoveNext())
+                yield return iter.Current;
+            m_kWeakRefList[strFullName] = new WeakReference(kABObj);
+        }
 
         if (kCallback != null)
         {
@@ -104,6 +129,18 @@ public class AssetBundleManager : Manager
     public AssetBundle LoadSync(string strResName, bool bDepLoad = false)
     {
         AssetBundle kABObj = null;
+        string strFullName = GetAssetbundleFullName(strResName);
+        WeakReference kWeakRef = null;
+        if (m_kWeakRefList.TryGetValue(strFullName, out kWeakRef))
+        {
+            kABObj = kWeakRef.Target as AssetBundle;
+        }
+
+        if (null == kABObj)
+        {
+            IsAssetBundleFileExistsSync(strFullName, bDepLoad, ref kABObj);
+            m_kWeakRefList[strFullName] = new WeakReference(kABObj);
+        }
 
         return kABObj;
     }
