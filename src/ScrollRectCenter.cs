@@ -54,6 +54,16 @@ public class ScrollRectCenter : MonoBehaviour, IEndDragHandler, IDragHandler, IB
         center = PlayerPrefs.GetInt("game_player_role", 0);
     }
 
+    void Start()
+    {
+        _scrollView = GetComponent<ScrollRect>();
+        _content = _scrollView.content;
+        for (int i = 0; i < _content.childCount; i++)
+        {
+            _childrenPos.Add(-i * width);
+        }
+    }
+
     float lastPos;
     int _curCenterChildIndex;
     private Vector3 screenPos;

@@ -8,7 +8,6 @@ namespace UnityEngine
     /// <summary>An orthographic camera looking down +z.</summary>
     public class Camera : Behaviour
     {
-        public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 5f;
         public float nearClipPlane { get; set; } = 0.3f;
 
@@ -59,8 +58,6 @@ namespace UnityEngine
     public static class GL
     {
         public const int LINES = 1;
-        public const int TRIANGLES = 4;
-        public const int QUADS = 7;
 
         public struct DrawnVertex
         {

@@ -149,12 +149,6 @@ namespace UnityEngine.UI
             new GameObject("Dropdown List").transform.SetParent(transform);
         }
 
-        public void Hide()
-        {
-            Transform list = transform.Find("Dropdown List");
-            if (list != null) Destroy(list.gameObject);
-        }
-
         public virtual void OnPointerClick(PointerEventData eventData) { Show(); }
     }
 }
