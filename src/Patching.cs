@@ -26,7 +26,7 @@ public class Patching : MonoBehaviour
     {
         get
         {
-            return "http://203.0.113.10:8080/static/version/";
+            return PlayerPrefs.GetString("ResURL", "http://203.0.113.10:8080/static/version/");
         }
     }
     protected string PatchName
@@ -126,7 +126,7 @@ public class Patching : MonoBehaviour
 
     protected void UpdateVersionFile()
     {
-        StreamWriter kWriter = new StreamWriter(new FileStream(FileRootPath + VerFileName, FileMode.OpenOrCreate), 
+        StreamWriter kWriter = new StreamWriter(new FileStream(FileRootPath + VerFileName, FileMode.Create), 
             System.Text.Encoding.BigEndianUnicode);
         kWriter.AutoFlush = true;
         kWriter.Write(m_ServerVersion.SaveStream());
@@ -502,7 +502,7 @@ public class PatchList
             if(kTarget == null)
             {
                 arrUpdateList.Add(item.Key);
-            }else if(0 < kTarget.Version.Compare(item.Value.Version))
+            }else if(kTarget.Version.Compare(item.Value.Version) < 0)
             {
                 arrUpdateList.Add(item.Key);
             }
@@ -514,6 +514,7 @@ public class PatchList
     {
         AppFacade.Instance.LogMgr.Log("Patch List Update: " + m_strFileName);
         m_PatchDataList[key] = value;
+        m_Version = value.Version;
         Save();
     }
 
@@ -530,7 +531,7 @@ public class PatchList
         {
             kData["assets"][item.Key] = item.Value.ConverToJsonData();
         }
-        StreamWriter kWriter = new StreamWriter(new FileStream(m_strFileName, FileMode.OpenOrCreate), System.Text.Encoding.BigEndianUnicode);
+        StreamWriter kWriter = new StreamWriter(new FileStream(m_strFileName, FileMode.Create), System.Text.Encoding.BigEndianUnicode);
         kWriter.AutoFlush = true;
         kWriter.Write(kData.ToJson());
         kWriter.Close();

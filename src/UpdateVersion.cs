@@ -19,6 +19,8 @@ public class UpdateVersion : MonoBehaviour
     private float timer = 5;
     string s = string.Empty;
 
+    public string storeURL = "https://play.google.com/store/apps/details?id=com.PelneTia.tball";
+
     Thread athread;
     bool connected;
     bool hasCompare;
@@ -50,11 +52,12 @@ public class UpdateVersion : MonoBehaviour
     {
         timer -= Time.deltaTime;
 
-        // After 5 seconds an unfinished download is abandoned and the flag stays 0.
-        if (timer <= 0 && athread.IsAlive)
+        // After 5 seconds an unfinished download is abandoned and the flag stays 0. .NET has no
+        // Thread.Abort, so the thread is left to end in the background and its result is unused.
+        if (timer <= 0 && athread.IsAlive && !hasCompare)
         {
             PlayerPrefs.SetInt("update", 0);
-            athread.Abort();
+            hasCompare = true;
             Debug.Log("athread.Abort();");
         }
 
@@ -89,7 +92,7 @@ public class UpdateVersion : MonoBehaviour
             ServicePointManager.ServerCertificateValidationCallback = new System.Net.Security.RemoteCertificateValidationCallback(MyRemoteCertificateValidationCallback);
             WebClient wb = new WebClient();
             wb.Credentials = CredentialCache.DefaultCredentials;
-            byte[] result = wb.DownloadData("https://play.google.com/store/apps/details?id=com.PelneTia.tball");
+            byte[] result = wb.DownloadData(storeURL);
 
             string t = Encoding.UTF8.GetString(result);
 

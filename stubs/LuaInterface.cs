@@ -13,10 +13,15 @@ namespace LuaInterface
     public class LuaState : IDisposable
     {
         readonly NLua.Lua m_Lua = new NLua.Lua();
+        readonly NLua.LuaFunction m_Find;
 
         public LuaState()
         {
             m_Lua.State.Encoding = System.Text.Encoding.UTF8;
+            // Walks a dotted name in Lua, so a missing table on the way gives nil instead of an
+            // unprotected error.
+            m_Find = m_Lua.LoadString(
+                "local v = _G for k in string.gmatch(..., '[^.]+') do if type(v) ~= 'table' then return nil end v = v[k] end return v", "GetFunction");
         }
 
         /// <summary>Adds a folder where DoFile and require look for "name.lua".</summary>
@@ -39,7 +44,7 @@ namespace LuaInterface
         /// <summary>The function at a dotted name such as "LuaObjMgr.Start", or null.</summary>
         public LuaFunction GetFunction(string funcName)
         {
-            NLua.LuaFunction f = m_Lua[funcName] as NLua.LuaFunction;
+            NLua.LuaFunction f = Guard(() => m_Find.Call(funcName))[0] as NLua.LuaFunction;
             return f == null ? null : new LuaFunction(f);
         }
 
@@ -62,7 +67,8 @@ namespace LuaInterface
             return value;
         }
 
-        internal static object[] Wrap(object[] values) { return values?.Select(Wrap).ToArray(); }
+        /// <summary>No results give null, as tolua's calls do.</summary>
+        internal static object[] Wrap(object[] values) { return values == null || values.Length == 0 ? null : values.Select(Wrap).ToArray(); }
 
         internal static object Unwrap(object value)
         {

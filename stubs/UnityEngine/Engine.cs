@@ -66,10 +66,11 @@ namespace UnityEngine
             return condition();
         }
 
-        /// <summary>Destroys every object and clears the frame state, as loading an empty scene would.</summary>
+        /// <summary>Destroys every object, the newest first, and clears the frame state, as loading
+        /// an empty scene would.</summary>
         public static void Reset()
         {
-            foreach (GameObject go in s_Objects.ToArray())
+            foreach (GameObject go in s_Objects.ToArray().Reverse())
                 if (go.transform.parent == null) DestroyNow(go);
             s_Objects.Clear();
             s_PendingDestroy.Clear();
