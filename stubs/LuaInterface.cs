@@ -48,7 +48,7 @@ namespace LuaInterface
             return f == null ? null : new LuaFunction(f);
         }
 
-        public object this[string fullPath] { get { return Wrap(m_Lua[fullPath]); } set { m_Lua[fullPath] = Unwrap(value); } }
+        public object this[string fullPath] { get { return Wrap(m_Lua[fullPath]); } }
 
         public void Dispose() { m_Lua.Dispose(); }
 
@@ -99,9 +99,6 @@ namespace LuaInterface
         internal readonly NLua.LuaTable m_Table;
 
         internal LuaTable(NLua.LuaTable table) { m_Table = table; }
-
-        public object this[string key] { get { return LuaState.Wrap(m_Table[key]); } }
-        public object this[int index] { get { return LuaState.Wrap(m_Table[(long)index]); } }
 
         /// <summary>The array part, 1 to n, in order.</summary>
         public object[] ToArray()

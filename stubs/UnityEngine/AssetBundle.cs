@@ -69,7 +69,6 @@ namespace UnityEngine
             return new AssetBundleRequest { allAssets = LoadAllAssets(typeof(Object)), isDone = true, progress = 1 };
         }
 
-        public void Unload(bool unloadAllLoadedObjects) { m_Destroyed = true; }
     }
 
     public class AssetBundleCreateRequest : AsyncOperation
@@ -91,8 +90,6 @@ namespace UnityEngine
         {
             m_Dependencies = JsonSerializer.Deserialize<Dictionary<string, string[]>>(json);
         }
-
-        public string[] GetAllAssetBundles() { return m_Dependencies.Keys.ToArray(); }
 
         /// <summary>The whole chain of dependencies, deepest first.</summary>
         public string[] GetAllDependencies(string assetBundleName)

@@ -358,6 +358,5 @@ namespace UnityEngine
         public static void SetInt(string key, int value) { Set(key, value.ToString()); }
         public static void SetString(string key, string value) { Set(key, value); }
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void Save() { }
     }
 }

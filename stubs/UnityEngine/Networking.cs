@@ -10,14 +10,10 @@ namespace UnityEngine.Networking
     public class DownloadHandler
     {
         internal byte[] m_Data = new byte[0];
-        public byte[] data { get { return m_Data; } }
         public string text { get { return System.Text.Encoding.UTF8.GetString(m_Data); } }
     }
 
-    public class UnityWebRequestAsyncOperation : AsyncOperation
-    {
-        public UnityWebRequest webRequest { get; internal set; }
-    }
+    public class UnityWebRequestAsyncOperation : AsyncOperation { }
 
     public class UnityWebRequest : IDisposable
     {
@@ -54,7 +50,7 @@ namespace UnityEngine.Networking
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
-            m_Operation = new UnityWebRequestAsyncOperation { webRequest = this };
+            m_Operation = new UnityWebRequestAsyncOperation();
             Task.Run(async () =>
             {
                 try
@@ -84,7 +80,7 @@ namespace UnityEngine.Networking
 
 namespace UnityEngine
 {
-    public class WWW : CustomYieldInstruction, IDisposable
+    public class WWW : CustomYieldInstruction
     {
         readonly Networking.UnityWebRequest m_Request;
 
@@ -96,8 +92,6 @@ namespace UnityEngine
 
         public bool isDone { get { return m_Request.isDone; } }
         public string text { get { return isDone ? m_Request.downloadHandler.text : string.Empty; } }
-        public string error { get { return m_Request.error; } }
         public override bool keepWaiting { get { return !isDone; } }
-        public void Dispose() { }
     }
 }

@@ -117,17 +117,6 @@ namespace UnityEngine
             return m_Components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.m_Destroyed);
         }
         public T[] GetComponents<T>() { return m_Components.Where(c => c is T && !c.m_Destroyed).Cast<T>().ToArray(); }
-        public T GetComponentInChildren<T>()
-        {
-            T mine = GetComponent<T>();
-            if (mine != null) return mine;
-            foreach (Transform child in transform.m_Children)
-            {
-                T c = child.gameObject.GetComponentInChildren<T>();
-                if (c != null) return c;
-            }
-            return default(T);
-        }
 
         public static GameObject FindWithTag(string tag)
         {
@@ -149,7 +138,6 @@ namespace UnityEngine
             }
             if (!found) Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
-        public void SendMessage(string methodName) { SendMessage(methodName, null); }
 
         internal GameObject Clone(Transform parent)
         {
@@ -186,7 +174,6 @@ namespace UnityEngine
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
         public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
         public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
-        public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
         public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }
 
         internal virtual Component CloneComponent()
@@ -206,7 +193,6 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
-        public void StopAllCoroutines() { Engine.s_Coroutines.RemoveAll(c => c.m_Owner == this); }
         public static void print(object message) { Debug.Log(message); }
     }
 
@@ -234,7 +220,6 @@ namespace UnityEngine
 
         public int childCount { get { return m_Children.Count; } }
         public Transform GetChild(int index) { return m_Children[index]; }
-        public int GetSiblingIndex() { return m_Parent == null ? 0 : m_Parent.m_Children.IndexOf(this); }
         public void SetSiblingIndex(int index)
         {
             if (m_Parent == null) return;
@@ -272,7 +257,6 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         public Vector2 sizeDelta { get; set; }
-        public Vector2 anchoredPosition { get { return localPosition; } set { localPosition = value; } }
 
         internal override void CopyFrom(Transform other)
         {

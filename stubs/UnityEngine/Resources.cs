@@ -110,9 +110,7 @@ namespace UnityEngine
     {
         readonly byte[] m_Bytes;
         public TextAsset(byte[] bytes) { m_Bytes = bytes; }
-        public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text); }
         public string text { get { return Encoding.UTF8.GetString(m_Bytes); } }
-        public byte[] bytes { get { return m_Bytes; } }
     }
 
     public class ScriptableObject : Object { }

@@ -44,7 +44,6 @@ namespace UnityEngine.UI
     {
         readonly List<UIVertex> m_Stream = new List<UIVertex>();
 
-        public int currentVertCount { get { return m_Stream.Count; } }
         public void Clear() { m_Stream.Clear(); }
         public void GetUIVertexStream(List<UIVertex> stream) { stream.Clear(); stream.AddRange(m_Stream); }
         public void AddUIVertexTriangleStream(List<UIVertex> verts) { m_Stream.AddRange(verts); }
