@@ -38,6 +38,6 @@ public class DataUtil
         }
 
         // Components are 0–255: "255,0,0" gives red 1.0.
-        kColor = new Color(float.Parse(strInValArray[0]), float.Parse(strInValArray[1]), float.Parse(strInValArray[2])) / 255.0f;
+        kColor = new Color(float.Parse(strInValArray[0]) / 255.0f, float.Parse(strInValArray[1]) / 255.0f, float.Parse(strInValArray[2]) / 255.0f);
     }
 }

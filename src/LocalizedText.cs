@@ -4,9 +4,6 @@ using UnityEngine.UI;
 public class LocalizedText : Text
 {
 
-    /// <summary>
-    /// The setter stores the localized string, and the getter localizes it again.
-    /// </summary>
     public override string text
     {
         get
@@ -15,7 +12,7 @@ public class LocalizedText : Text
         }
         set
         {
-            m_Text = AppFacade.Instance.Localization.GetString(value);
+            base.text = value;
         }
     }
 }

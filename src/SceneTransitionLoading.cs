@@ -69,7 +69,7 @@ public class SceneTransitionLoading : SceneTransition
         }
         LuaFunction kLoadTableFunc = (LuaFunction)m_onLoadTables;
         object[] kObj = kLoadTableFunc.Call(this);
-        if (null == kObj || !(kObj[0] is LuaTable) || !(kObj[1] is LuaFunction))
+        if (null == kObj || kObj.Length < 2 || !(kObj[0] is LuaTable) || !(kObj[1] is LuaFunction))
         {
             yield break;
         }

@@ -62,6 +62,12 @@ public class ScrollRectCenter : MonoBehaviour, IEndDragHandler, IDragHandler, IB
         {
             _childrenPos.Add(-i * width);
         }
+        if (_curCenterChildIndex >= 0 && _curCenterChildIndex < _childrenPos.Count)
+        {
+            Vector3 localPos = _content.localPosition;
+            localPos.x = _childrenPos[_curCenterChildIndex];
+            _content.localPosition = localPos;
+        }
     }
 
     float lastPos;

@@ -124,10 +124,13 @@ public class DataAudioTests
         Assert.Equal("Start", loc.GetString("btn_start"));
         Assert.Null(loc.GetString("no_such_key"));
         LocalizedText text = new GameObject("label").AddComponent<LocalizedText>();
-        Game.SetField(text, "m_Text", "btn_quit");
+        text.text = "btn_quit";
+        Engine.Step();
         Assert.Equal("Quit", text.text);
+        Assert.Equal(4 * 6, text.mesh.Count);
         loc.ChangeLanguage("cn");
         Assert.Equal("开始", loc.GetString("btn_start"));
+        Assert.Equal("退出", text.text);
     }
 
     [Fact]
@@ -177,6 +180,7 @@ public class DataAudioTests
         Color c = Color.red;
         DataUtil.GetColor("255,0,51", ',', ref c);
         Assert.Equal(0.2f, c.b, 3);
+        Assert.Equal(1f, c.a);
         DataUtil.GetColor("bad", ',', ref c);
         Assert.Equal(210f / 255f, c.r, 3);
     }

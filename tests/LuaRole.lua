@@ -4,6 +4,7 @@ function LuaLog() return log end
 function LuaEcho(...) return { ... }, LuaEcho, ... end
 function LuaRecorder(name) return function(a, b) log[#log + 1] = name .. " " .. tostring(a) .. " " .. tostring(b) end end
 function LuaTables(transition) return { "Localizationcn", "Localizationen" }, LuaRecorder("table") end
+function LuaTableList(transition) return { "Localizationcn", "Localizationen" } end
 
 local Role = {}
 local function v(p) return string.format("%.2f,%.2f", p.x, p.y) end

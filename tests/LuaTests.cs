@@ -161,11 +161,12 @@ public class LuaTests
     }
 
     [Theory]
-    [InlineData(typeof(SceneFadeTransition), "Background/ProgressBar")]
-    [InlineData(typeof(SceneTransitionNoFade), "background/ProgressBar")]
-    [InlineData(typeof(SceneTransitionLoading), "ProgressBar")]
-    [InlineData(typeof(SceneTransitionImmediate), null)]
-    public void TransitionLoadsItsSceneCallsLuaAndGoes(Type type, string barPath)
+    [InlineData(typeof(SceneFadeTransition), "Background/ProgressBar", "LuaTables")]
+    [InlineData(typeof(SceneTransitionNoFade), "background/ProgressBar", "LuaTables")]
+    [InlineData(typeof(SceneTransitionLoading), "ProgressBar", "LuaTables")]
+    [InlineData(typeof(SceneTransitionLoading), "ProgressBar", "LuaTableList")]
+    [InlineData(typeof(SceneTransitionImmediate), null, "LuaTables")]
+    public void TransitionLoadsItsSceneCallsLuaAndGoes(Type type, string barPath, string tables)
     {
         LuaManager lua = StartWithRole();
         lua.DoFile("Test/LuaRole");
@@ -189,7 +190,7 @@ public class LuaTests
         transition.SceneName = type.Name;
         transition.m_onInPrepare = lua.GetFunction("LuaRecorder").Call("in")[0];
         transition.m_onFinish = lua.GetFunction("LuaRecorder").Call("finish")[0];
-        transition.m_onLoadTables = lua.GetFunction("LuaTables");
+        transition.m_onLoadTables = lua.GetFunction(tables);
         if (type == typeof(SceneTransitionImmediate))
             transition.LoadAsync = false;
         if (type == typeof(SceneTransitionLoading) || type == typeof(SceneTransitionImmediate))
@@ -205,7 +206,7 @@ public class LuaTests
         {
             Assert.Equal(1f, bar.value);
             string dir = Path.Combine(Application.dataPath, "Resources");
-            Assert.Equal(new[] { "cn", "en" }.Select(l => "table Localization" + l + " " + File.ReadAllText(Path.Combine(dir, "Localization" + l + ".csv"))),
+            Assert.Equal(new[] { "cn", "en" }.Where(l => tables == "LuaTables").Select(l => "table Localization" + l + " " + File.ReadAllText(Path.Combine(dir, "Localization" + l + ".csv"))),
                 log.Where(l => l.StartsWith("table")));
         }
     }

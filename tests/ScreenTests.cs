@@ -163,7 +163,7 @@ public class ScreenTests
         }
     }
 
-    // Five items 100 apart, the content on the saved role.
+    // Five items 100 apart, the content at 0 until Start centres the saved role.
     static ScrollRectCenter Scroll(int role)
     {
         PlayerPrefs.SetInt("game_player_role", role);
@@ -172,7 +172,6 @@ public class ScreenTests
         content.SetParent(view.transform);
         for (int i = 0; i < 5; i++)
             new GameObject("item" + i).AddComponent<RectTransform>().SetParent(content);
-        content.localPosition = new Vector3(-100 * role, 0, 0);
         view.AddComponent<ScrollRect>().content = content;
         ScrollRectCenter scroll = view.AddComponent<ScrollRectCenter>();
         scroll.width = 100;
@@ -206,9 +205,10 @@ public class ScreenTests
     public void ScrollRectCenterStepsOnShortSwipeSnapsOnLongOne()
     {
         Game.Start();
-        ScrollRectCenter scroll = Scroll(1);
-        AssertCentred(scroll, 1);
-        Swipe(scroll, 500, 450, 2);
+        ScrollRectCenter scroll = Scroll(2);
+        AssertCentred(scroll, 2);
+        Swipe(scroll, 500, 450, 3);
+        Swipe(scroll, 450, 500, 2);
         Swipe(scroll, 450, 500, 1);
         Swipe(scroll, 500, 100, 3, -330);
     }
