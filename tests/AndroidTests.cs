@@ -30,6 +30,18 @@ public class AndroidTests
         return calls;
     }
 
+    static void ShowRunsCallbacksNextFrameAndLoadsAgain(List<string> calls)
+    {
+        Send("ShowAds");
+        Assert.Empty(calls);
+        Engine.Step();
+        Assert.Equal(new[] { "rewarded", "closed" }, calls);
+        // Closing loaded the next ad.
+        PlayerPrefs.SetInt("adsLoaded", 0);
+        Send("IsLoaded");
+        Assert.Equal(1, PlayerPrefs.GetInt("adsLoaded"));
+    }
+
     [Fact]
     public void UcAdsLoadShowAndRunCallbacksOnNextUpdate()
     {
@@ -46,14 +58,7 @@ public class AndroidTests
         Send("RequestAds");
         Send("IsLoaded");
         Assert.Equal(1, PlayerPrefs.GetInt("adsLoaded"));
-        Send("ShowAds");
-        Assert.Empty(calls);
-        Engine.Step();
-        Assert.Equal(new[] { "rewarded", "closed" }, calls);
-        // Closing loaded the next ad.
-        PlayerPrefs.SetInt("adsLoaded", 0);
-        Send("IsLoaded");
-        Assert.Equal(1, PlayerPrefs.GetInt("adsLoaded"));
+        ShowRunsCallbacksNextFrameAndLoadsAgain(calls);
     }
 
     [Fact]
@@ -74,13 +79,7 @@ public class AndroidTests
         Assert.True(log.Count(m => m.StartsWith("收到了广告请求")) <= 1);
         Assert.Equal(1, PlayerPrefs.GetInt("adsLoaded"));
 
-        Send("ShowAds");
-        Assert.Empty(calls);
-        Engine.Step();
-        Assert.Equal(new[] { "rewarded", "closed" }, calls);
-        PlayerPrefs.SetInt("adsLoaded", 0);
-        Send("IsLoaded");
-        Assert.Equal(1, PlayerPrefs.GetInt("adsLoaded"));
+        ShowRunsCallbacksNextFrameAndLoadsAgain(calls);
     }
 
     [Fact]
