@@ -26,7 +26,8 @@ public class GetChineseDateTime : MonoBehaviour
         {
             yield return www;
         }
-        SplitTime(www.text);
+        if (string.IsNullOrEmpty(www.error))
+            SplitTime(www.text);
     }
 
     private void SplitTime(string dateTime)

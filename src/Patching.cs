@@ -38,6 +38,7 @@ public class Patching : MonoBehaviour
     protected PatchVersion m_ServerVersion;
     private PatchList m_kLocal = new PatchList();
     private PatchList m_kLatest = new PatchList();
+    private bool m_bPatchFailed;
 
     private void Awake()
     {
@@ -115,7 +116,8 @@ public class Patching : MonoBehaviour
             while (iter.MoveNext())
                 yield return null;
 
-            UpdateVersionFile();
+            if (!m_bPatchFailed)
+                UpdateVersionFile();
             yield return null;
         }
 
@@ -168,6 +170,7 @@ public class Patching : MonoBehaviour
             if (bHasErr)
             {
                 AppFacade.Instance.LogMgr.LogError(strErrInfo);
+                m_bPatchFailed = true;
                 yield break;
             }
             break;
@@ -209,8 +212,10 @@ public class Patching : MonoBehaviour
                 }
                 kHttpStream = kHttpWebResponse.GetResponseStream();
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                AppFacade.Instance.LogMgr.LogError(strFileName + ": " + e.Message);
+                m_bPatchFailed = true;
                 if(kHttpWebResponse != null)
                     kHttpWebResponse.Close();
                 kHttpWebResponse = null;
@@ -265,17 +270,24 @@ public class Patching : MonoBehaviour
                     Directory.CreateDirectory(strFullPath);
                 }
                 
-                var kWriter = new BinaryWriter(new FileStream(strFilePath, FileMode.Create), System.Text.Encoding.BigEndianUnicode);
-
-                int iContentLen = (int)kHttpWebResponse.ContentLength;
+                int iContentLen = kHttpWebResponse.ContentLength < 0 ? kPatchData.Size : (int)kHttpWebResponse.ContentLength;
 
                 int iOffset = 0;
                 byte[] buffer = new byte[iContentLen];
 
                 while(iContentLen > 0)
                 {
-                    int iReadLen = kHttpStream.Read(buffer, iOffset, iContentLen);
-                    kWriter.Write(buffer, iOffset, iReadLen);
+                    int iReadLen = 0;
+                    try
+                    {
+                        iReadLen = kHttpStream.Read(buffer, iOffset, iContentLen);
+                    }
+                    catch (IOException)
+                    {
+                        // the connection dropped
+                    }
+                    if (iReadLen == 0)
+                        break;
 
                     iContentLen -= iReadLen;
                     iOffset += iReadLen;
@@ -283,10 +295,22 @@ public class Patching : MonoBehaviour
                     AppFacade.Instance.LogMgr.Log("Read Length " + iReadLen.ToString());
                     yield return null;
                 }
-                kWriter.Close();
+
+                if (iContentLen > 0 || !IsMD5Matched(buffer, kPatchData.MD5))
+                {
+                    AppFacade.Instance.LogMgr.LogError("Patch file incomplete or corrupt: " + kPatchData.Name);
+                    m_bPatchFailed = true;
+                    kPatchData = null;
+                }
+                else
+                {
+                    using (var kWriter = new BinaryWriter(new FileStream(strFilePath, FileMode.Create), System.Text.Encoding.BigEndianUnicode))
+                        kWriter.Write(buffer);
+                }
             }
 
-            m_kLocal.Update(strFileName, kPatchData);
+            if (kPatchData != null)
+                m_kLocal.Update(strFileName, kPatchData);
             kFileList.RemoveAt(0);
 
             kHttpStream.Close();
@@ -295,6 +319,12 @@ public class Patching : MonoBehaviour
             
             kHttpWebRequest = null;
         }
+    }
+
+    private static bool IsMD5Matched(byte[] buffer, string strMD5)
+    {
+        using (var kMD5 = System.Security.Cryptography.MD5.Create())
+            return BitConverter.ToString(kMD5.ComputeHash(buffer)).Replace("-", "").Equals(strMD5, StringComparison.OrdinalIgnoreCase);
     }
 
     private static bool IsInsideFolder(string strBase, string strPath)
@@ -360,7 +390,7 @@ public class PatchVersion
 
     public int Compare(PatchVersion other)
     {
-        int iCmp = m_ProductVersion.CompareTo(other.ProductVersion);
+        int iCmp = new Version(m_ProductVersion).CompareTo(new Version(other.ProductVersion));
         if(iCmp != 0)
         {
             return iCmp;

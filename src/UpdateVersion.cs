@@ -9,7 +9,7 @@ using System.Threading;
 
 /// <summary>
 /// Reads the store listing on a background thread and sets PlayerPrefs "update" to 1 when the
-/// listed version sorts after Application.version, otherwise 0.
+/// listed version is later than Application.version, otherwise 0.
 /// </summary>
 public class UpdateVersion : MonoBehaviour
 {
@@ -63,9 +63,9 @@ public class UpdateVersion : MonoBehaviour
 
         if (connected && !hasCompare)
         {
-            // Comparison is textual, not numeric. When the listed version sorts earlier, neither
+            // Compared part by part as numbers. When the listed version is earlier, neither
             // branch runs, hasCompare stays false and the check repeats every frame.
-            if (string.Compare(oldVersion, currentVersion) < 0)
+            if (new Version(oldVersion).CompareTo(new Version(currentVersion)) < 0)
             {
                 Debug.Log("oldVersion < currentVersion");
                 Debug.Log("需要更新");
@@ -97,9 +97,14 @@ public class UpdateVersion : MonoBehaviour
             string t = Encoding.UTF8.GetString(result);
 
             int startIndex = t.IndexOf("Current Version");
+            if (startIndex < 0)
+            {
+                Debug.Log("Current Version not found");
+                return;
+            }
             string str = string.Empty;
             // The version is searched for only within the 100 characters starting at the label.
-            for (int i = startIndex; i < startIndex + 100; i++)
+            for (int i = startIndex; i < startIndex + 100 && i < t.Length; i++)
             {
 
                 str += t[i];
@@ -108,14 +113,13 @@ public class UpdateVersion : MonoBehaviour
             string matchString = "htlgb\\W*([\\d\\.]+)";
             foreach (Match match in Regex.Matches(str, matchString))
             {
-                s = match.Value;
+                s = match.Groups[1].Value;
             }
 
             Debug.Log(s);
 
-            // Keeps the last five characters of the last match, e.g. "...1.2.3" gives "1.2.3";
-            // longer versions are cut.
-            for (int i = s.Length - 5; i < s.Length; i++)
+            // Keeps the version of the last match, e.g. "htlgb\">1.2.3" gives "1.2.3".
+            for (int i = 0; i < s.Length; i++)
             {
 
                 currentVersion += s[i];
@@ -123,8 +127,8 @@ public class UpdateVersion : MonoBehaviour
 
             Debug.Log("currentVersion " + currentVersion);
 
-            // Set only after extraction succeeds; Update compares nothing until then.
-            connected = true;
+            // Set only when a version was found; Update compares nothing until then.
+            connected = s.Length > 0;
         }
         catch (WebException e)
         {

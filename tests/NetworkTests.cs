@@ -21,7 +21,7 @@ public class NetworkTests : IDisposable
     public NetworkTests()
     {
         Directory.CreateDirectory(m_Served);
-        LocalServer.Start(m_Port, m_Served, "1.0.1");
+        LocalServer.Start(m_Port, m_Served, "1.0.10");
         Application.logMessageReceived += OnLog;
     }
 
@@ -57,16 +57,21 @@ public class NetworkTests : IDisposable
         File.WriteAllText(file, text);
     }
 
-    static string Version(int version)
+    static string Version(int version, string product = "1.0.0")
     {
-        return "{\"version\":" + version + ",\"productVersion\":\"1.0.0\",\"engineVersion\":\"2018.4\"";
+        return "{\"version\":" + version + ",\"productVersion\":\"" + product + "\",\"engineVersion\":\"2018.4\"";
     }
 
-    /// <summary>A project.manifest listing the files, each with its md5 and size.</summary>
-    static string List(int version, params string[] files)
+    /// <summary>A project.manifest listing the files, each with the md5 of its served copy and size.</summary>
+    string List(int version, params string[] files)
     {
         return Version(version) + ",\"assets\":{"
-            + string.Join(",", files.Select(f => "\"" + f + "\":{\"md5\":\"0\",\"size\":2}")) + "}}";
+            + string.Join(",", files.Select(f => "\"" + f + "\":{\"md5\":\"" + MD5(Path.Combine(m_Served, f)) + "\",\"size\":2}")) + "}}";
+    }
+
+    static string MD5(string file)
+    {
+        return File.Exists(file) ? Convert.ToHexString(System.Security.Cryptography.MD5.HashData(File.ReadAllBytes(file))) : "0";
     }
 
     static string Local(string name)
@@ -88,9 +93,9 @@ public class NetworkTests : IDisposable
     {
         Game.Start();
         Serve("version.manifest", Version(1) + "}");
-        Serve("project.manifest", List(1, "a.txt", "sub/b.txt"));
         Serve("a.txt", "A1");
         Serve("sub/b.txt", "B1");
+        Serve("project.manifest", List(1, "a.txt", "sub/b.txt"));
         Patch(Url);
 
         Assert.Equal("A1", File.ReadAllText(Local("1.0.0.1/a.txt")));
@@ -116,18 +121,23 @@ public class NetworkTests : IDisposable
     public void PatchingFetchesAKnownFileOnlyWhenTheServersCopyIsNewer(int localList, string expected)
     {
         Game.Start();
-        Directory.CreateDirectory(Local("0.0.0.0"));
-        File.WriteAllText(Local("0.0.0.0/a.txt"), "old");
-        File.WriteAllText(Local("project.manifest"), List(localList, "a.txt"), Encoding.BigEndianUnicode);
-        Serve("version.manifest", Version(2) + "}");
-        Serve("project.manifest", List(2, "a.txt", "b.txt"));
+        Directory.CreateDirectory(Local("1.9.0.0"));
+        File.WriteAllText(Local("1.9.0.0/a.txt"), "old");
+        // Saved files longer than what replaces them, so leftover bytes would break the JSON.
+        string note = "{\"note\":\"" + new string('x', 300) + "\",";
+        File.WriteAllText(Local("version.manifest"), note + Version(0, "1.9.0").Substring(1) + "}", Encoding.BigEndianUnicode);
+        File.WriteAllText(Local("project.manifest"), note + List(localList, "a.txt").Substring(1), Encoding.BigEndianUnicode);
+        Serve("version.manifest", Version(2, "1.10.0") + "}");
         Serve("a.txt", "new");
         Serve("b.txt", "B2");
+        Serve("project.manifest", List(2, "a.txt", "b.txt"));
         Patch(Url);
 
-        Assert.False(Directory.Exists(Local("0.0.0.0")));
-        Assert.Equal(expected, File.ReadAllText(Local("1.0.0.2/a.txt")));
-        Assert.Equal("B2", File.ReadAllText(Local("1.0.0.2/b.txt")));
+        Assert.False(Directory.Exists(Local("1.9.0.0")));
+        Assert.Equal(expected, File.ReadAllText(Local("1.10.0.2/a.txt")));
+        Assert.Equal("B2", File.ReadAllText(Local("1.10.0.2/b.txt")));
+        Assert.Equal(2, (int)JsonMapper.ToObject(File.ReadAllText(Local("version.manifest")))["version"]);
+        Assert.Equal(2, (int)JsonMapper.ToObject(File.ReadAllText(Local("project.manifest")))["version"]);
     }
 
     [Fact]
@@ -140,6 +150,59 @@ public class NetworkTests : IDisposable
         Patch(Url);
         Assert.Contains(m_Errors, e => e.Contains("404"));
         Assert.False(File.Exists(Local("version.manifest")));
+
+        // A failed patch keeps the old version, so the next start tries again.
+        Serve("version.manifest", Version(1) + "}");
+        Patch(Url);
+        Assert.False(File.Exists(Local("version.manifest")));
+
+        Serve("a.txt", "A1");
+        Serve("project.manifest", List(1, "a.txt", "b.txt"));
+        Serve("a.txt", "A2");
+        Patch(Url);
+        Assert.Contains(m_Errors, e => e.Contains("corrupt: a.txt"));
+        Assert.Contains(m_Errors, e => e.Contains("b.txt: ") && e.Contains("404"));
+        Assert.False(File.Exists(Local("1.0.0.1/a.txt")));
+        Assert.False(File.Exists(Local("version.manifest")));
+
+        Serve("a.txt", "A1");
+        Patch(Url);
+        Assert.Equal("A1", File.ReadAllText(Local("1.0.0.1/a.txt")));
+        Assert.False(File.Exists(Local("version.manifest")));
+
+        Serve("b.txt", "B1");
+        Serve("project.manifest", List(1, "a.txt", "b.txt"));
+        Patch(Url);
+        Assert.Equal("B1", File.ReadAllText(Local("1.0.0.1/b.txt")));
+        Assert.True(File.Exists(Local("version.manifest")));
+    }
+
+    [Fact]
+    public void PatchingFailsAFileWhoseConnectionDropsEarly()
+    {
+        Game.Start();
+        Serve("version.manifest", Version(1) + "}");
+        Serve("a.txt", "A1");
+        Serve("project.manifest", List(1, "a.txt"));
+        TcpListener server = new TcpListener(IPAddress.Loopback, 0);
+        server.Start();
+        new Thread(() =>
+        {
+            for (int i = 0; i < 3; i++) // version.manifest, project.manifest, a.txt
+                using (TcpClient client = server.AcceptTcpClient())
+                {
+                    string path = new StreamReader(client.GetStream()).ReadLine().Split(' ')[1];
+                    string body = File.ReadAllText(m_Served + path);
+                    byte[] answer = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: " + body.Length
+                        + "\r\nConnection: close\r\n\r\n" + (path == "/a.txt" ? "A" : body));
+                    client.GetStream().Write(answer, 0, answer.Length);
+                }
+        }) { IsBackground = true }.Start();
+
+        Patch("http://127.0.0.1:" + ((IPEndPoint)server.LocalEndpoint).Port + "/");
+        server.Stop();
+        Assert.Contains(m_Errors, e => e.Contains("incomplete or corrupt: a.txt"));
+        Assert.False(File.Exists(Local("version.manifest")));
     }
 
     [Fact]
@@ -147,9 +210,9 @@ public class NetworkTests : IDisposable
     {
         Game.Start();
         Serve("version.manifest", Version(1) + "}");
-        Serve("project.manifest", List(1, "../evil.txt", "a.txt"));
         Serve("evil.txt", "EV");
         Serve("a.txt", "A1");
+        Serve("project.manifest", List(1, "../evil.txt", "a.txt"));
         Patch(Url);
 
         Assert.Contains(m_Errors, e => e.Contains("outside of save path: ../evil.txt"));
@@ -175,12 +238,16 @@ public class NetworkTests : IDisposable
     }
 
     [Theory]
-    [InlineData("1.0.0", "listed", 1)]
-    [InlineData("1.0.1", "listed", 0)]
-    [InlineData("1.0.0", "refused", 0)]
-    [InlineData("1.0.0", "silent", 0)]
+    [InlineData("1.0.9", "listed", 1)]
+    [InlineData("1.0.10", "listed", 0)]
+    [InlineData("1.0.9", "refused", 0)]
+    [InlineData("1.0.9", "silent", 0)]
+    [InlineData("1.0.9", "unlabelled", 0)]
+    [InlineData("1.0.9", "unversioned", 0)]
     public void StoreCheckFlagsAnUpdateOnlyForALaterListedVersion(string running, string page, int expected)
     {
+        Serve("unlabelled", "<html>Offered By</html>");
+        Serve("unversioned", "<html>Current Version</html>");
         TcpListener silent = new TcpListener(IPAddress.Loopback, 0);
         silent.Start();
         Game.Start();
@@ -188,8 +255,8 @@ public class NetworkTests : IDisposable
         GameObject go = new GameObject("UpdateVersion");
         go.SetActive(false);
         UpdateVersion check = go.AddComponent<UpdateVersion>();
-        check.storeURL = (page == "listed" ? Url : page == "refused" ? Unreachable
-            : "http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port + "/") + "store/apps/details?id=com.PelneTia.tball";
+        check.storeURL = page == "listed" ? Url + "store/apps/details?id=com.PelneTia.tball" : page == "refused" ? Unreachable
+            : page == "silent" ? "http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port + "/" : Url + page;
         go.SetActive(true);
 
         Thread download = Game.Field<Thread>(check, "athread");
@@ -198,7 +265,7 @@ public class NetworkTests : IDisposable
         Game.Frames(1);
         silent.Stop();
         Assert.Equal(expected, PlayerPrefs.GetInt("update", -1));
-        Assert.Equal(page == "listed" ? "1.0.1" : string.Empty, Game.Field<string>(check, "currentVersion"));
+        Assert.Equal(page == "listed" ? "1.0.10" : string.Empty, Game.Field<string>(check, "currentVersion"));
         Assert.Empty(m_Errors);
     }
 

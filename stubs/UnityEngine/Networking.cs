@@ -92,6 +92,7 @@ namespace UnityEngine
 
         public bool isDone { get { return m_Request.isDone; } }
         public string text { get { return isDone ? m_Request.downloadHandler.text : string.Empty; } }
+        public string error { get { return m_Request.error; } }
         public override bool keepWaiting { get { return !isDone; } }
     }
 }
