@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Collections.Concurrent;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -10,15 +11,22 @@ public class AdsTest : View {
     private AndroidJavaObject jo;
     public VoidDelegate OnClosed;
     public VoidDelegate OnRewarded;
-    private Queue<Action> callbackQueue;
+    private ConcurrentQueue<Action> callbackQueue;
 
     public delegate void VoidDelegate();
 
 
     void Awake()
     {
-        callbackQueue = new Queue<Action>();
+        callbackQueue = new ConcurrentQueue<Action>();
         m_kMsgList=new List<string>() { "RequestAds", "ShowAds", "IsLoaded" };
+        // jo stays null off Android; messages are only registered on Android, once the activity
+        // is known, so a message sent before Start finds it.
+        if (Application.platform == RuntimePlatform.Android)
+        {
+            jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+            jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
+        }
         if (enabled && Application.platform == RuntimePlatform.Android)
         {
             Debug.Log("UC注册事件！！！！！！！！");
@@ -26,37 +34,24 @@ public class AdsTest : View {
         }
     }
 
-    void Start()
-    {
-
-        // jo stays null off Android, and the ad calls then throw; messages are only registered on
-        // Android.
-        if (Application.platform == RuntimePlatform.Android)
-        {
-            jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-            jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
-        }
-            
-        
-    }
-
-
     // 加载广告
     private void loadAd()
     {
-        jo.Call("loadAd");
+        if (jo != null)
+            jo.Call("loadAd");
     }
 
     // 显示广告
     private void showAd()
     {
-        jo.Call("showAd");
+        if (jo != null)
+            jo.Call("showAd");
     }
 
     // 是否有广告缓存并且可以显示
     private bool hasCacheAd()
     {
-        bool isLoaded=jo.Call<bool>("hasCacheAd");
+        bool isLoaded=jo != null && jo.Call<bool>("hasCacheAd");
         return isLoaded;
     }
 
@@ -67,7 +62,7 @@ public class AdsTest : View {
         // next "ShowAds".
         loadAd();
         // Queued rather than invoked here because the native layer calls this method off the main
-        // thread; Update runs the listener on the main thread.
+        // thread; Update runs the listener on the main thread. The queue is safe across threads.
         callbackQueue.Enqueue(delegate
             {
                 Debug.Log("close");
@@ -95,9 +90,10 @@ public class AdsTest : View {
     {
         // Drains every pending callback each frame, so a close and a reward arriving together both
         // run in the order they were queued.
-        while (callbackQueue.Count>0)
+        Action kCallback;
+        while (callbackQueue.TryDequeue(out kCallback))
         {
-            callbackQueue.Dequeue()();
+            kCallback();
         }
     }
 
@@ -140,8 +136,8 @@ public class AdsTest : View {
 
     void OnDestroy()
     {
-        // Mirrors the condition in Awake so only registered messages are removed.
-        if (enabled && Application.platform == RuntimePlatform.Android)
+        // Removes what Awake registered on Android, even when the component was disabled since.
+        if (Application.platform == RuntimePlatform.Android)
         {
             Debug.Log("UC注册事件！！！！！！！！");
             RemoveMessages(this, m_kMsgList);

@@ -25,8 +25,7 @@ public class GoogleMobileAdsDemoScript : View
         if (this.enabled)
         {
             Debug.Log("admob注册事件！！！！！！！！");
-            // Registering here and removing in OnDestroy both depend on enabled; the two checks
-            // must stay the same.
+            // OnDestroy removes them, whether or not the component is still enabled then.
             RegisterMessages(this, m_kMsgList);
         }
     }
@@ -40,7 +39,8 @@ public class GoogleMobileAdsDemoScript : View
 
         rewardBasedVideo = RewardBasedVideoAd.Instance;
 
-        // RewardBasedVideoAd is a singleton, so handlers should only be registered once.  
+        // RewardBasedVideoAd is a singleton, so handlers should only be registered once; OnDestroy
+        // removes them.
         rewardBasedVideo.OnAdLoaded += HandleRewardBasedVideoLoaded;
         rewardBasedVideo.OnAdFailedToLoad += HandleRewardBasedVideoFailedToLoad;
         rewardBasedVideo.OnAdOpening += HandleRewardBasedVideoOpened;
@@ -197,9 +197,16 @@ public class GoogleMobileAdsDemoScript : View
     }
     private void OnDestroy()
     {
-        if (this.enabled)
+        RemoveMessages(this, m_kMsgList);
+        if (rewardBasedVideo != null)
         {
-            RemoveMessages(this, m_kMsgList);
+            rewardBasedVideo.OnAdLoaded -= HandleRewardBasedVideoLoaded;
+            rewardBasedVideo.OnAdFailedToLoad -= HandleRewardBasedVideoFailedToLoad;
+            rewardBasedVideo.OnAdOpening -= HandleRewardBasedVideoOpened;
+            rewardBasedVideo.OnAdStarted -= HandleRewardBasedVideoStarted;
+            rewardBasedVideo.OnAdRewarded -= HandleRewardBasedVideoRewarded;
+            rewardBasedVideo.OnAdClosed -= HandleRewardBasedVideoClosed;
+            rewardBasedVideo.OnAdLeavingApplication -= HandleRewardBasedVideoLeftApplication;
         }
     }
 

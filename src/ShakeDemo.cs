@@ -12,10 +12,11 @@ public class ShakeDemo : MonoBehaviour {
         }
         if (Application.platform == RuntimePlatform.Android)
         {
-            AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-            AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
-
-            jo.Call("Onshake", num);
+            using (AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+            using (AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity"))
+            {
+                jo.Call("Onshake", num);
+            }
         }
     }
 }

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Threading;
 using GoogleMobileAds.Api;
 using UnityEngine;
 using Xunit;
@@ -12,8 +13,8 @@ public class AndroidTests
 {
     static void Send(string name) { AppFacade.Instance.SendCommand(name, null); }
 
-    // The activity and RewardBasedVideoAd.Instance live across tests (earlier tests' views stay
-    // hooked to the ad's events), so each test reads only its own view's callbacks.
+    // The activity and RewardBasedVideoAd.Instance live across tests, so each test reads only its
+    // own view's callbacks.
     static List<string> Calls(AdsTest v)
     {
         List<string> calls = new List<string>();
@@ -53,12 +54,30 @@ public class AndroidTests
 
         Application.platform = RuntimePlatform.Android;
         AdsTest ads = new GameObject("ads").AddComponent<AdsTest>();
-        Engine.Step();
         List<string> calls = Calls(ads);
+        // Before its Start has run.
         Send("RequestAds");
         Send("IsLoaded");
         Assert.Equal(1, PlayerPrefs.GetInt("adsLoaded"));
         ShowRunsCallbacksNextFrameAndLoadsAgain(calls);
+    }
+
+    [Fact]
+    public void UcCallbacksFromTheNativeThreadEachRunOnceOnTheMainThread()
+    {
+        Game.Start();
+        Application.platform = RuntimePlatform.Android;
+        AdsTest ads = new GameObject("ads").AddComponent<AdsTest>();
+        int rewards = 0;
+        ads.OnRewarded = () => rewards++;
+        Thread[] native = Enumerable.Range(0, 2).Select(t => new Thread(() =>
+        {
+            for (int i = 0; i < 10000; i++) ads.UC_HandleRewardBasedVideoRewarded();
+        })).ToArray();
+        foreach (Thread t in native) t.Start();
+        while (native.Any(t => t.IsAlive)) Engine.Step();
+        Engine.Step();
+        Assert.Equal(20000, rewards);
     }
 
     [Fact]
