@@ -22,10 +22,6 @@ public class AudioManager : Manager, ICommand
     {
         m_kMsgList = new List<string>() { "AudioPlayButtonClick", "AudioPlayBackground", "AudioPlayEvent", "AudioPlayStop" };
         AppFacade.Instance.Controller.RegisterCommands(this, m_kMsgList.ToArray());
-    }
-
-    private void Start()
-    {
         InitFromData();
     }
 
@@ -72,7 +68,7 @@ public class AudioManager : Manager, ICommand
     protected void InitFromData()
     {
         // GetAudioSource adds components to this object, so it must exist before any play or stop
-        // message is handled.
+        // message is handled: Awake makes it, before another object's Start can send one.
         m_AudioObject = new GameObject();
         m_AudioObject.transform.name = "AudioSources";
         m_AudioObject.transform.parent = this.transform;

@@ -47,8 +47,8 @@ public class DragExtension : MonoBehaviour
             func.Call(GetInstanceID());
             func.Dispose(); func = null;
         }
-        // Kept for the object's lifetime, unlike the one-shot functions disposed right after their
-        // call.
+        // Kept for the object's lifetime and disposed in OnDestroy, unlike the one-shot functions
+        // disposed right after their call.
         m_OnDrag = AppFacade.Instance.LuaMgr.GetFunction("LuaObjMgr.OnDrag");
         m_OnSwipe = AppFacade.Instance.LuaMgr.GetFunction("LuaObjMgr.OnSwipe");
         m_OnFingerDown = AppFacade.Instance.LuaMgr.GetFunction("LuaObjMgr.OnFingerDown");
@@ -80,7 +80,10 @@ public class DragExtension : MonoBehaviour
             func.Call(GetInstanceID());
             func.Dispose(); func = null;
         }
-
+        if (null != m_OnDrag) m_OnDrag.Dispose();
+        if (null != m_OnSwipe) m_OnSwipe.Dispose();
+        if (null != m_OnFingerDown) m_OnFingerDown.Dispose();
+        if (null != m_OnFingerUp) m_OnFingerUp.Dispose();
     }    
 
     void OnDrag(DragGesture gesture)

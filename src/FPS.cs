@@ -29,6 +29,9 @@ public class FPS : MonoBehaviour {
 
     void Update()
     {
+        // A paused frame (time scale zero) has no rate and is not counted.
+        if (Time.deltaTime <= 0f)
+            return;
         //更新
         m_TimeLeft -= Time.deltaTime;
         // Adds each frame's rate scaled by timeScale; e.g. deltaTime 0.02 at timeScale 1 adds 50.

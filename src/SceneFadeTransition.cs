@@ -48,6 +48,7 @@ public class SceneFadeTransition:SceneTransition
                 displayProgress += 1;
                 yield return new WaitForEndOfFrame();
             }
+            yield return null;
         }
         toProgress = 100;
         while (displayProgress < toProgress)

@@ -95,7 +95,7 @@ public abstract class SceneTransition : MonoBehaviour
 
 		time = 0;
         yield return 0;
-        // Waits for a subclass coroutine to set allowSceneActivation; with synchronous loading
+        // Waits for the subclass to set allowSceneActivation again; with synchronous loading
         // m_kAsync stays null and this is skipped.
         while (null!=m_kAsync && !m_kAsync.allowSceneActivation)
         {

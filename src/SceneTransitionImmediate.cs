@@ -10,4 +10,14 @@ public class SceneTransitionImmediate : SceneTransition
 	{
 		return false;
 	}
+
+	/// <summary>
+	/// No progress to wait for, so activation is allowed again as soon as fading in starts.
+	/// </summary>
+	protected override void Prepare()
+	{
+		base.Prepare();
+		if (m_kState == TransitionState.In && null != m_kAsync)
+			m_kAsync.allowSceneActivation = true;
+	}
 }

@@ -38,6 +38,7 @@ public class SceneTransitionLoading : SceneTransition
                 UIHelper.SetProgressValue(m_kProgressBar, mDisplayProgress / 100.0f);
                 yield return null;
             }
+            yield return null;
         }
         IEnumerator e = LoadTables();
         while (e.MoveNext())

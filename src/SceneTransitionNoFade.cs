@@ -42,6 +42,7 @@ public class SceneTransitionNoFade : SceneTransition
                 mDisplayProgress += 1;
                 yield return null;
             }
+            yield return null;
         }
 
         IEnumerator e = LoadTables();

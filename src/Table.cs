@@ -153,7 +153,7 @@ public class JsonTable : Table
                     string arrayValue = string.Empty;
                     for (int i = 0; i < data.Count; i++)
                     {
-                        string jsonValue = data[i].ToString();
+                        string jsonValue = data[i] == null ? null : data[i].ToString();
                         if (string.IsNullOrEmpty(jsonValue))
                             arrayValue += "null";
                         else

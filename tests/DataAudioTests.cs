@@ -24,6 +24,8 @@ public class DataAudioTests
     public void AudioCommandsPlayStopPauseAndResumeEachType()
     {
         Game.Start();
+        // A new start: its managers' Start has not run when the first commands arrive.
+        AppFacade.Instance.StartUp();
         Audio.SetVolume(80);
         Assert.Equal(80, Audio.GetVolume());
 
@@ -164,7 +166,8 @@ public class DataAudioTests
     public void JsonTableFlattensArraysForGetVector3()
     {
         JsonTable table = new JsonTable();
-        Assert.True(table.BuildTable("{\"cube\":{\"pos\":[1,2.5,3],\"name\":\"Cube\",\"none\":null}}"));
+        Assert.True(table.BuildTable("{\"cube\":{\"pos\":[1,2.5,3],\"gap\":[1,null,3],\"name\":\"Cube\",\"none\":null}}"));
+        Assert.Equal("1 null 3", table.GetValue("cube", "gap"));
         Assert.Equal(new Vector3(1, 2.5f, 3), table.GetVector3("cube", "pos"));
         Assert.Equal("Cube", table.GetValue("cube", "name"));
         Assert.Null(table.GetValue("cube", "none"));

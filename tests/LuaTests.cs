@@ -166,7 +166,8 @@ public class LuaTests
     [InlineData(typeof(SceneTransitionLoading), "ProgressBar", "LuaTables")]
     [InlineData(typeof(SceneTransitionLoading), "ProgressBar", "LuaTableList")]
     [InlineData(typeof(SceneTransitionImmediate), null, "LuaTables")]
-    public void TransitionLoadsItsSceneCallsLuaAndGoes(Type type, string barPath, string tables)
+    [InlineData(typeof(SceneTransitionImmediate), null, "LuaTables", false)]
+    public void TransitionLoadsItsSceneCallsLuaAndGoes(Type type, string barPath, string tables, bool loadAsync = true)
     {
         LuaManager lua = StartWithRole();
         lua.DoFile("Test/LuaRole");
@@ -191,8 +192,7 @@ public class LuaTests
         transition.m_onInPrepare = lua.GetFunction("LuaRecorder").Call("in")[0];
         transition.m_onFinish = lua.GetFunction("LuaRecorder").Call("finish")[0];
         transition.m_onLoadTables = lua.GetFunction(tables);
-        if (type == typeof(SceneTransitionImmediate))
-            transition.LoadAsync = false;
+        transition.LoadAsync = loadAsync;
         if (type == typeof(SceneTransitionLoading) || type == typeof(SceneTransitionImmediate))
             transition.StartTransition();
 
