@@ -77,25 +77,23 @@ public class AudioManager : Manager, ICommand
 
         if (null != kCfg)
         {
-            var kList = kCfg.AudioData;
-            foreach (var v in kList)
+            foreach (var kInfo in kCfg.AudioData)
             {
-                var kInfo = v;
-                Dictionary<int, AudioClip> kList2 = null;
+                Dictionary<int, AudioClip> kClips = null;
                 // The first clip of a type creates its map; a later entry with a duplicate ID is
                 // ignored and the first clip kept.
-                m_Audios.TryGetValue(kInfo.Type, out kList2);
-                if (kList2 == null)
+                m_Audios.TryGetValue(kInfo.Type, out kClips);
+                if (kClips == null)
                 {
-                    kList2 = new Dictionary<int, AudioClip>();
-                    kList2.Add(kInfo.ID, kInfo.Clip);
-                    m_Audios.Add(kInfo.Type, kList2);
+                    kClips = new Dictionary<int, AudioClip>();
+                    kClips.Add(kInfo.ID, kInfo.Clip);
+                    m_Audios.Add(kInfo.Type, kClips);
                 }
                 else
                 {
-                    if (!kList2.ContainsKey(kInfo.ID))
+                    if (!kClips.ContainsKey(kInfo.ID))
                     {
-                        kList2.Add(kInfo.ID, kInfo.Clip);
+                        kClips.Add(kInfo.ID, kInfo.Clip);
                     }
                 }
             }

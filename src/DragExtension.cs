@@ -117,7 +117,7 @@ public class DragExtension : MonoBehaviour
         {
             // Screen pixels become a screen fraction, then scale by 9.5: 540 px on a 1080-wide
             // screen gives 0.5, i.e. 4.75 units.
-            Vector2 deltaMove = (Vector2)Camera.main.ScreenToViewportPoint(gesture.DeltaMove);
+            Vector2 deltaMove = Camera.main.ScreenToViewportPoint(gesture.DeltaMove);
 
             Vector3 newPos = new Vector3(m_selectRole.transform.localPosition.x + deltaMove.x * 9.5f, m_selectRole.transform.localPosition.y + deltaMove.y * 9.5f, m_selectRole.transform.localPosition.z);
 

@@ -13,7 +13,7 @@ public class NetworkManager : MonoBehaviour
 	{
 		if(null == mHttpNetworkHandler)
 		{
-			mHttpNetworkHandler = gameObject.AddComponent<HttpNetworkHandler>() as HttpNetworkHandler;
+			mHttpNetworkHandler = gameObject.AddComponent<HttpNetworkHandler>();
 		}
 	}
 

@@ -199,7 +199,7 @@ public class Patching : MonoBehaviour
                 yield break;
             }
             //关闭keepAlived
-            kHttpWebRequest.KeepAlive = false; ;
+            kHttpWebRequest.KeepAlive = false;
             Stream kHttpStream = null;
             HttpWebResponse kHttpWebResponse = null;
             try
@@ -505,10 +505,9 @@ public class PatchList
             return iSize;
         }
 
-        foreach(string key in kAssetsData.Keys)
+        foreach(string strKey in kAssetsData.Keys)
         {
-            string strKey = key.ToString();
-            JsonData kData = kAssetsData[key];
+            JsonData kData = kAssetsData[strKey];
             if (string.IsNullOrEmpty(strKey) || kData == null)
                 continue;
 

@@ -131,15 +131,13 @@ public class JsonTable : Table
         // throws here.
         LitJson.JsonData jsonData = LitJson.JsonMapper.ToObject(strContent);
 
-        foreach (string key in jsonData.Keys)
+        foreach (string strItemKey in jsonData.Keys)
         {
-            string strItemKey = key.ToString();
             LitJson.JsonData valueKey = jsonData[strItemKey];
 
             Dictionary<string, string> values = new Dictionary<string, string>();
-            foreach (string subKey in valueKey.Keys)
+            foreach (string strValueKey in valueKey.Keys)
             {
-                string strValueKey = subKey.ToString();
                 LitJson.JsonData data = valueKey[strValueKey];
 
                 // Null members are skipped, so GetValue returns null for that column.

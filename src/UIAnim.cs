@@ -56,7 +56,7 @@ public class UIAnim : View
 			while (index < 4)
 			{
 				// Slides one child per frame to x 0, keeping its y.
-				DG.Tweening.Tweener t = goList[index].transform.DOLocalMove(new Vector3(0, goList[index].transform.localPosition.y, 0), 0.2f);
+				goList[index].transform.DOLocalMove(new Vector3(0, goList[index].transform.localPosition.y, 0), 0.2f);
 				
 				index++;
 				yield return 0;
@@ -72,9 +72,9 @@ public class UIAnim : View
 			{
 				// Slides the child out to x 1000 and fades the images under its first child and
 				// the Text on each other child.
-				DG.Tweening.Tweener t = goList[_index].transform.DOLocalMove(new Vector3(1000, goList[_index].transform.localPosition.y, 0), 0.8f);
+				goList[_index].transform.DOLocalMove(new Vector3(1000, goList[_index].transform.localPosition.y, 0), 0.8f);
 			
-				for (int j = 0; j < (goList[_index].transform).childCount; j++)
+				for (int j = 0; j < goList[_index].transform.childCount; j++)
 				{
 					if (j == 0)
 					{
@@ -107,7 +107,7 @@ public class UIAnim : View
 		// Disabled buttons get no press scaling.
 		if (btn.enabled == true)
 		{
-			Tweener t1 = (btn.transform.GetComponent<RectTransform>()).DOScale(clickScale, 0.2f);
+			btn.transform.GetComponent<RectTransform>().DOScale(clickScale, 0.2f);
 		}
 	}
 
@@ -118,7 +118,7 @@ public class UIAnim : View
 		{
 
 
-			Tweener t1 = (btn.transform.GetComponent<RectTransform>()).DOScale(Vector3.one, 0.2f);
+			btn.transform.GetComponent<RectTransform>().DOScale(Vector3.one, 0.2f);
 
 
 		}

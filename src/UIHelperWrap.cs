@@ -10,39 +10,39 @@ public class UIHelperWrap
 		// RegFunction are the names scripts call, so renaming one breaks every script that uses
 		// the old name.
 		L.BeginClass(typeof(UIHelper), typeof(object), null);
-		L.RegFunction("RegisterAdClosedEvent", (LuaInterface.LuaCSFunction)UIHelperWrap.RegisterAdClosedEvent);
-		L.RegFunction("RegisterAdRewardedEvent", (LuaInterface.LuaCSFunction)UIHelperWrap.RegisterAdRewardedEvent);
-		L.RegFunction("SpineComplete", (LuaInterface.LuaCSFunction)UIHelperWrap.SpineComplete);
-		L.RegFunction("ApplicationNotFocusEvent", (LuaInterface.LuaCSFunction)UIHelperWrap.ApplicationNotFocusEvent);
-		L.RegFunction("ApplicationFocusEvent", (LuaInterface.LuaCSFunction)UIHelperWrap.ApplicationFocusEvent);
-		L.RegFunction("ClickButtonEvent", (LuaInterface.LuaCSFunction)UIHelperWrap.ClickButtonEvent);
-		L.RegFunction("FindActiveToggle", (LuaInterface.LuaCSFunction)UIHelperWrap.FindActiveToggle);
-		L.RegFunction("SetToggleEvent", (LuaInterface.LuaCSFunction)UIHelperWrap.SetToggleEvent);
-		L.RegFunction("AddDropdownEvent", (LuaInterface.LuaCSFunction)UIHelperWrap.AddDropdownEvent);
-		L.RegFunction("AddDropdownOption", (LuaInterface.LuaCSFunction)UIHelperWrap.AddDropdownOption);
-		L.RegFunction("RemoveDropdownOption", (LuaInterface.LuaCSFunction)UIHelperWrap.RemoveDropdownOption);
-		L.RegFunction("RegisterDropdownClickEvent", (LuaInterface.LuaCSFunction)UIHelperWrap.RegisterDropdownClickEvent);
-		L.RegFunction("RegisterClickEvent", (LuaInterface.LuaCSFunction)UIHelperWrap.RegisterClickEvent);
-		L.RegFunction("RegisterExitEvent", (LuaInterface.LuaCSFunction)UIHelperWrap.RegisterExitEvent);
-		L.RegFunction("RegisterEnterEvent", (LuaInterface.LuaCSFunction)UIHelperWrap.RegisterEnterEvent);
-		L.RegFunction("RegisterPressedDownEvent", (LuaInterface.LuaCSFunction)UIHelperWrap.RegisterPressedDownEvent);
-		L.RegFunction("RegisterPressedUpEvent", (LuaInterface.LuaCSFunction)UIHelperWrap.RegisterPressedUpEvent);
-		L.RegFunction("RegisterBeginDragEvent", (LuaInterface.LuaCSFunction)UIHelperWrap.RegisterBeginDragEvent);
-		L.RegFunction("RegisterDragEvent", (LuaInterface.LuaCSFunction)UIHelperWrap.RegisterDragEvent);
-		L.RegFunction("RegisterEndDragEvent", (LuaInterface.LuaCSFunction)UIHelperWrap.RegisterEndDragEvent);
-		L.RegFunction("RegisterDropEvent", (LuaInterface.LuaCSFunction)UIHelperWrap.RegisterDropEvent);
-		L.RegFunction("RegisterDropCallback", (LuaInterface.LuaCSFunction)UIHelperWrap.RegisterDropCallback);
-		L.RegFunction("UnRegisterDropCallback", (LuaInterface.LuaCSFunction)UIHelperWrap.UnRegisterDropCallback);
-		L.RegFunction("SetLabelText", (LuaInterface.LuaCSFunction)UIHelperWrap.SetLabelText);
-		L.RegFunction("SetProgressValue", (LuaInterface.LuaCSFunction)UIHelperWrap.SetProgressValue);
-		L.RegFunction("SetImage", (LuaInterface.LuaCSFunction)UIHelperWrap.SetImage);
-		L.RegFunction("SetRawImage", (LuaInterface.LuaCSFunction)UIHelperWrap.SetRawImage);
-		L.RegFunction("SetHUDTarget", (LuaInterface.LuaCSFunction)UIHelperWrap.SetHUDTarget);
+		L.RegFunction("RegisterAdClosedEvent", RegisterAdClosedEvent);
+		L.RegFunction("RegisterAdRewardedEvent", RegisterAdRewardedEvent);
+		L.RegFunction("SpineComplete", SpineComplete);
+		L.RegFunction("ApplicationNotFocusEvent", ApplicationNotFocusEvent);
+		L.RegFunction("ApplicationFocusEvent", ApplicationFocusEvent);
+		L.RegFunction("ClickButtonEvent", ClickButtonEvent);
+		L.RegFunction("FindActiveToggle", FindActiveToggle);
+		L.RegFunction("SetToggleEvent", SetToggleEvent);
+		L.RegFunction("AddDropdownEvent", AddDropdownEvent);
+		L.RegFunction("AddDropdownOption", AddDropdownOption);
+		L.RegFunction("RemoveDropdownOption", RemoveDropdownOption);
+		L.RegFunction("RegisterDropdownClickEvent", RegisterDropdownClickEvent);
+		L.RegFunction("RegisterClickEvent", RegisterClickEvent);
+		L.RegFunction("RegisterExitEvent", RegisterExitEvent);
+		L.RegFunction("RegisterEnterEvent", RegisterEnterEvent);
+		L.RegFunction("RegisterPressedDownEvent", RegisterPressedDownEvent);
+		L.RegFunction("RegisterPressedUpEvent", RegisterPressedUpEvent);
+		L.RegFunction("RegisterBeginDragEvent", RegisterBeginDragEvent);
+		L.RegFunction("RegisterDragEvent", RegisterDragEvent);
+		L.RegFunction("RegisterEndDragEvent", RegisterEndDragEvent);
+		L.RegFunction("RegisterDropEvent", RegisterDropEvent);
+		L.RegFunction("RegisterDropCallback", RegisterDropCallback);
+		L.RegFunction("UnRegisterDropCallback", UnRegisterDropCallback);
+		L.RegFunction("SetLabelText", SetLabelText);
+		L.RegFunction("SetProgressValue", SetProgressValue);
+		L.RegFunction("SetImage", SetImage);
+		L.RegFunction("SetRawImage", SetRawImage);
+		L.RegFunction("SetHUDTarget", SetHUDTarget);
 		// Lua calls UIHelper.New() to construct the helper; it maps to _CreateUIHelper, not to a
 		// method on UIHelper.
-		L.RegFunction("New", (LuaInterface.LuaCSFunction)UIHelperWrap._CreateUIHelper);
+		L.RegFunction("New", _CreateUIHelper);
 		// Gives Lua's tostring() the object's ToString result instead of a raw userdata address.
-		L.RegFunction("__tostring", (LuaInterface.LuaCSFunction)LuaInterface.ToLua.op_ToString);
+		L.RegFunction("__tostring", LuaInterface.ToLua.op_ToString);
 		L.EndClass();
 	}
 	/// <summary>

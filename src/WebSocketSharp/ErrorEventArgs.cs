@@ -8,7 +8,7 @@ namespace WebSocketSharp
         private string _message;
 
         internal ErrorEventArgs(string message)
-          : this(message, (System.Exception)null)
+          : this(message, null)
         {
         }
 
