@@ -5,7 +5,7 @@ public class FPS : MonoBehaviour {
 
     [SerializeField]
     private float m_FPSUpdateInterval = 0.5f;  //fps更新间隔
-    private float m_AccumulatedFrames = 0f;//每帧速度
+    private float m_AccumulatedFPS = 0f;//每帧速度
     private int m_FramesInInterval = 0;//每隔更新间隔的帧数
     private float m_TimeLeft;
     private float m_CurrentFPS;
@@ -35,7 +35,7 @@ public class FPS : MonoBehaviour {
         //更新
         m_TimeLeft -= Time.deltaTime;
         // Adds each frame's rate scaled by timeScale; e.g. deltaTime 0.02 at timeScale 1 adds 50.
-        m_AccumulatedFrames += Time.timeScale / Time.deltaTime;
+        m_AccumulatedFPS += Time.timeScale / Time.deltaTime;
         m_FramesInInterval += 1;
 
         //更新界面显示
@@ -43,9 +43,9 @@ public class FPS : MonoBehaviour {
         {
             // Average of the per-frame rates over the interval; e.g. 30 frames summing 1800 gives
             // 60.
-            m_CurrentFPS = m_AccumulatedFrames / m_FramesInInterval;
+            m_CurrentFPS = m_AccumulatedFPS / m_FramesInInterval;
             m_TimeLeft = m_FPSUpdateInterval;
-            m_AccumulatedFrames = 0f;
+            m_AccumulatedFPS = 0f;
             m_FramesInInterval = 0;
         }
     }

@@ -7,7 +7,7 @@ using System.Collections;
 public class GetChineseDateTime : MonoBehaviour
 {
 
-    int year, mouth, day, hour, min, sec;
+    int year, month, day, hour, min, sec;
 
     int lastDay;
 
@@ -41,7 +41,7 @@ public class GetChineseDateTime : MonoBehaviour
         string[] dt = dateTime.Split('|');
 
         year = int.Parse(dt[0]);
-        mouth = int.Parse(dt[1]);
+        month = int.Parse(dt[1]);
         day = int.Parse(dt[2]);
 
         hour = int.Parse(dt[3]);

@@ -17,7 +17,7 @@ public class UpdateVersion : MonoBehaviour
     private string currentVersion = string.Empty;
     private string oldVersion;
     private float timer = 5;
-    string s = string.Empty;
+    string matchedVersion = string.Empty;
 
     public string storeURL = "https://play.google.com/store/apps/details?id=com.PelneTia.tball";
 
@@ -94,9 +94,9 @@ public class UpdateVersion : MonoBehaviour
             wb.Credentials = CredentialCache.DefaultCredentials;
             byte[] result = wb.DownloadData(storeURL);
 
-            string t = Encoding.UTF8.GetString(result);
+            string page = Encoding.UTF8.GetString(result);
 
-            int startIndex = t.IndexOf("Current Version");
+            int startIndex = page.IndexOf("Current Version");
             if (startIndex < 0)
             {
                 Debug.Log("Current Version not found");
@@ -104,31 +104,31 @@ public class UpdateVersion : MonoBehaviour
             }
             string str = string.Empty;
             // The version is searched for only within the 100 characters starting at the label.
-            for (int i = startIndex; i < startIndex + 100 && i < t.Length; i++)
+            for (int i = startIndex; i < startIndex + 100 && i < page.Length; i++)
             {
 
-                str += t[i];
+                str += page[i];
             }
 
             string matchString = "htlgb\\W*([\\d\\.]+)";
             foreach (Match match in Regex.Matches(str, matchString))
             {
-                s = match.Groups[1].Value;
+                matchedVersion = match.Groups[1].Value;
             }
 
-            Debug.Log(s);
+            Debug.Log(matchedVersion);
 
             // Keeps the version of the last match, e.g. "htlgb\">1.2.3" gives "1.2.3".
-            for (int i = 0; i < s.Length; i++)
+            for (int i = 0; i < matchedVersion.Length; i++)
             {
 
-                currentVersion += s[i];
+                currentVersion += matchedVersion[i];
             }
 
             Debug.Log("currentVersion " + currentVersion);
 
             // Set only when a version was found; Update compares nothing until then.
-            connected = s.Length > 0;
+            connected = matchedVersion.Length > 0;
         }
         catch (WebException e)
         {
