@@ -119,11 +119,7 @@ public class UpdateVersion : MonoBehaviour
             Debug.Log(matchedVersion);
 
             // Keeps the version of the last match, e.g. "htlgb\">1.2.3" gives "1.2.3".
-            for (int i = 0; i < matchedVersion.Length; i++)
-            {
-
-                currentVersion += matchedVersion[i];
-            }
+            currentVersion += matchedVersion;
 
             Debug.Log("currentVersion " + currentVersion);
 
